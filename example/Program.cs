@@ -2,7 +2,6 @@
 // It builds the status-up menu with SLATES slates, loads the plug-in, upgrades each STAT (0 to 3)
 // as the menu's button does, then clicks "Status Reset" in the plug-in's window.
 // Usage: dotnet run --project example -- SLATES STAT...
-using Oc;
 using Oc.Item.UI;
 using UnityEngine;
 using UnlimitedStatusExtention;
