@@ -205,7 +205,7 @@ namespace UnlimitedStatusExtention
             int owned_item_count = SingletonMonoBehaviour<OcUI_StatusUpHandler>.Inst.StatusUpItemCount;
             // The price depends on the total across all stats, not on the stat being raised. For
             // example, a sum of 23 costs 2 * 2 + 2 = 6.
-            int requreid_item_count = 2 * (current_status_sum / 10) + 2;
+            int required_item_count = 2 * (current_status_sum / 10) + 2;
 
             ___totalExtendText.text = (current_status_sum).ToString();
             // Upgrades have no cap, so the limit label shows infinity.
@@ -215,8 +215,8 @@ namespace UnlimitedStatusExtention
             for (int i = 0; i < ___buttonList.Length; i++)
             {
                 // Every button shares one price, so all are enabled or disabled together.
-                bool enabled = owned_item_count >= requreid_item_count;
-                ___buttonList[i].RefreshButton(___statusCtrl.getExtendStatus((OcPlStatusCtrl.ExtenStatusType)i), requreid_item_count, enabled);
+                bool enabled = owned_item_count >= required_item_count;
+                ___buttonList[i].RefreshButton(___statusCtrl.getExtendStatus((OcPlStatusCtrl.ExtenStatusType)i), required_item_count, enabled);
             }
         }
     }
@@ -236,10 +236,10 @@ namespace UnlimitedStatusExtention
         static void Postfix(int statusId, OcPlStatusCtrl ___statusCtrl, ItemData ___statusUpItem)
         {
             int current_status_sum = ___statusCtrl.calcExtendMaxStatusSum();
-            int equired_item_count = 2 * (current_status_sum / 10) + 2;
+            int required_item_count = 2 * (current_status_sum / 10) + 2;
 
             // The upgrade is applied only when the returned count equals the full price.
-            if (SingletonMonoBehaviour<OcItemUI_InventoryMng>.Inst.TryCostItem(___statusUpItem, equired_item_count) == equired_item_count)
+            if (SingletonMonoBehaviour<OcItemUI_InventoryMng>.Inst.TryCostItem(___statusUpItem, required_item_count) == required_item_count)
             {
                 ___statusCtrl.addExtendStatus((OcPlStatusCtrl.ExtenStatusType)statusId);
                 SROptions.Current.Pl_FullRecover();
