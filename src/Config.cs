@@ -164,15 +164,15 @@ namespace UnlimitedStatusExtention
         /// <returns></returns>
         private int CalcUsedSlates(int extendSum)
         {
-            int hig_value = 0;
+            int usedSlates = 0;
             for (int i = 0; i < extendSum; i++)
             {
                 // Upgrade i (counting from 0) costs 2 * (i / 10) + 2, the same price the two
                 // patches below charge, so these formulas must change together. For example, 15
                 // upgrades refund 10 * 2 + 5 * 4 = 40 items.
-                hig_value = hig_value + (2 * (i / 10)) + 2;
+                usedSlates = usedSlates + (2 * (i / 10)) + 2;
             }
-            return hig_value;
+            return usedSlates;
         }
     }
 
