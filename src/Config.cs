@@ -170,7 +170,7 @@ namespace UnlimitedStatusExtention
                 // Upgrade i (counting from 0) costs 2 * (i / 10) + 2, the same price the two
                 // patches below charge, so these formulas must change together. For example, 15
                 // upgrades refund 10 * 2 + 5 * 4 = 40 items.
-                usedSlates = usedSlates + (2 * (i / 10)) + 2;
+                usedSlates = usedSlates + 2 * (i / 10) + 2;
             }
             return usedSlates;
         }
@@ -207,10 +207,10 @@ namespace UnlimitedStatusExtention
             // example, a sum of 23 costs 2 * 2 + 2 = 6.
             int required_item_count = 2 * (current_status_sum / 10) + 2;
 
-            ___totalExtendText.text = (current_status_sum).ToString();
+            ___totalExtendText.text = current_status_sum.ToString();
             // Upgrades have no cap, so the limit label shows infinity.
-            ___maxExtendText.text = ("∞");
-            ___currencyCountText.text = (owned_item_count).ToString();
+            ___maxExtendText.text = "∞";
+            ___currencyCountText.text = owned_item_count.ToString();
 
             for (int i = 0; i < ___buttonList.Length; i++)
             {
