@@ -1,10 +1,8 @@
 using BepInEx;
 using System;
-using System.Linq;
 using BepInEx.Configuration;
 using Oc.Item;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Oc.Item.UI;
 using HarmonyLib;
 using Oc;

@@ -117,10 +117,3 @@ namespace UnityEngine
         }
     }
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-    public interface ISocialPlatform
-    {
-    }
-}
